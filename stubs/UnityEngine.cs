@@ -146,11 +146,9 @@ namespace UnityEngine
 		public GameObject gameObject;
 		public Transform transform { get { return gameObject.transform; } }
 		public string tag { get { return gameObject.tag; } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
-		internal Component copy() { return (Component)MemberwiseClone(); }
+		public Rigidbody rigidbody { get { return gameObject.GetComponent<Rigidbody>(); } }
+		public Renderer renderer { get { return gameObject.GetComponent<Renderer>(); } }
+		internal virtual Component copy() { return (Component)MemberwiseClone(); }
 
 		internal void call(string methodName, object value)
 		{
@@ -173,6 +171,14 @@ namespace UnityEngine
 		}
 
 		public void StopAllCoroutines() { routines.Clear(); }
+
+		internal override Component copy()
+		{
+			MonoBehaviour copy = (MonoBehaviour)base.copy();
+			copy.started = false;
+			copy.routines = new Dictionary<IEnumerator, float>();
+			return copy;
+		}
 
 		internal void resume()
 		{

@@ -143,8 +143,10 @@ public class GameTests
 	public void ACardFasterThanOneStartsItsSettlingTimeAgain()
 	{
 		DraggableCard card = ray.all.GetComponentsInChildren<DraggableCard>()[0];
+		wait(1.3f);
+		Assert.True(card.hasLowVelosityForEnoughTime);
 		card.rigidbody.velocity = new Vector3(0, -1.5f, 0);
-		wait(2);
+		Application.step();
 		Assert.False(card.hasLowVelosityForEnoughTime);
 		card.rigidbody.velocity = new Vector3(0, 0, 0);
 		wait(1.1f);
