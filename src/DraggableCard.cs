@@ -35,8 +35,7 @@ public class DraggableCard : MonoBehaviour
 			{
 				// Eases a tenth of the way toward the pointer each frame, keeping the grab offset
 				// so the card does not jump to the cursor.
-				Vector3 toPost = Vector3.Lerp(transform.position, MyRay.hitCenter.point -startRelPos, 0.1f);
-				transform.position = toPost;
+				transform.position = Vector3.Lerp(transform.position, MyRay.hitCenter.point -startRelPos, 0.1f);
 			}
 		
 		// A card counts as settled only after its speed stays under 1 for more than 1.2 seconds;

@@ -121,8 +121,7 @@ public class MyRay : MonoBehaviour
 					{
 						if (Physics.Raycast(rayCenter, out hitCenter, 100, layerMask))
 						{
-							Vector3 v3n = hitCenter.point;
-							var newV = Instantiate(orPref, v3n, Quaternion.identity);
+							var newV = Instantiate(orPref, hitCenter.point, Quaternion.identity);
 							SetRandomMaterial(newV as GameObject);
 							(newV as GameObject).transform.parent = all.transform;
 							setAllHJs();
