@@ -163,7 +163,7 @@ public class MyRay : MonoBehaviour
 					
 					if (Physics.Raycast (rayDot, out hitDot, 100, layerMaskN)) 
 					{
-						if ((hitDot.transform).tag != "grd") 
+						if (hitDot.transform.tag != "grd") 
                         {
 							if (!listOfCardsHitedC.Contains (hitDot.transform.gameObject))
 								listOfCardsHitedC.Add (hitDot.transform.gameObject);
@@ -179,7 +179,7 @@ public class MyRay : MonoBehaviour
 					
 					if (Physics.Raycast (rayDot, out hitDot, 100, layerMaskN)) 
 					{
-						if ((hitDot.transform).tag != "grd") 
+						if (hitDot.transform.tag != "grd") 
                         {
 							if (!listOfCardsHitedC.Contains (hitDot.transform.gameObject))
 								listOfCardsHitedC.Add (hitDot.transform.gameObject);
@@ -260,8 +260,7 @@ public class MyRay : MonoBehaviour
 		
 		foreach (HingeJoint hj in hjs) 
 		{
-			JointSpring spr;
-			spr = new JointSpring();
+			JointSpring spr = new JointSpring();
 			// Every hinge in the tower gets spring 500, reapplied whenever new cards are added.
 			spr.spring = 500;
 			hj.spring = spr;
